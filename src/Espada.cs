@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public abstract class Espada : MonoBehaviour, IEquipable, ICogible, IPuedeHacerDanio
+{
+    public string IdObjeto { get; set; } = "EspadaGenerica";
+    protected Jugador usuarioEspada { get; set; }
+    public Jugador Usuario { get => usuarioEspada; set => usuarioEspada = value; }
+    public bool Equipado { get; set; }
+    public virtual bool Recogido { get; set; }
+    protected float capacidadDeHacerDanio { get; set; }
+    public int CantidadDanioBase { get; }
+
+    /// <summary>
+    /// Any trigger entered takes damage if it carries an IDaniable; targets without one are
+    /// ignored.
+    /// </summary>
+    void OnTriggerEnter(Collider cualquierCollider)
+    {
+        Debug.Log("Algo estoy tocando fijo");
+        // This property has no setter, so the amount stays the int default of 0 unless set
+        // elsewhere.
+        cualquierCollider.GetComponent<IDaniable>()?.RecibirDanio(CantidadDanioBase);
+    }
+
+    public void CalcularDanio(int CantidadDanioBase)
+    {
+    }
+}

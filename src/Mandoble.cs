@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Shares all of its behaviour with Espada.
+/// </summary>
+public class Mandoble : Espada
+{
+    
+}
