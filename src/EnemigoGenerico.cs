@@ -6,7 +6,7 @@ using UnityEngine;
 /// Base enemy: starts a fight when the player is inside its trigger and in line of sight, pushes
 /// the player back on its turn, and unlocks magiaAlMorir when it dies.
 /// </summary>
-public class EnemigoGenerico : MonoBehaviour
+public class EnemigoGenerico : MonoBehaviour, IDaniable
 {
     [Header("Estadisticas Base")]
     [SerializeField] protected int vidaInicial = 100;

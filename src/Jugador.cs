@@ -15,6 +15,10 @@ public class Jugador : MonoBehaviour
     private ControlCamaraJugador camaraJugador;
     private UsarMagia usarMagia;
     private DetectarEnemigo detectarEnemigo;
+    private Interactuar interactuar;
+    private EquipacionObjetos equipacionObjetos;
+    private UsarArcos usarArcos;
+    private UsarEspadas usarEspadas;
     [SerializeField]
     private string _id = "";
     [SerializeField]
@@ -56,6 +60,10 @@ public class Jugador : MonoBehaviour
         camaraJugador = GetComponent<ControlCamaraJugador>();
         usarMagia = GetComponent<UsarMagia>();
         detectarEnemigo = GetComponent<DetectarEnemigo>();
+        interactuar = GetComponent<Interactuar>();
+        equipacionObjetos = GetComponent<EquipacionObjetos>();
+        usarArcos = GetComponent<UsarArcos>();
+        usarEspadas = GetComponent<UsarEspadas>();
         animator = GetComponent<Animator>();
         animator.SetBool("isIdle", true);
 
@@ -84,9 +92,10 @@ public class Jugador : MonoBehaviour
 
         ControlarMagia();
         ControlarMenuTab();
+        ControlarObjetos();
 
         // Lógica en combate: desactivar resaltado y guardar enemigo al mirar
-        if (_enCombate && SistemaDeCombate.Instancia != null && SistemaDeCombate.Instancia.turno == SistemaDeCombate.Turno.Jugador)
+        if (_enCombate && SistemaDeCombate.Instancia != null && SistemaDeCombate.Instancia.turno == SistemaDeCombate.EstadoTurnos.TurnoJugador)
         {
             ControlarDeteccionDeEnemigos();
         }
@@ -207,6 +216,29 @@ public class Jugador : MonoBehaviour
             menuMagias.Cerrar();
             _puedeMirar = true;
 
+        }
+    }
+
+    void ControlarObjetos()
+    {
+        // E recoge o equipa lo que el jugador mira
+        if (Input.GetKeyDown(KeyCode.E))
+        {
+            interactuar.CogerObjeto(camaraJugador, equipacionObjetos);
+        }
+
+        // El objeto en las manos decide qué se usa: el arco o la espada
+        GameObject objeto = equipacionObjetos.objetoEquipado;
+        if (objeto == null || !objeto.activeSelf)
+            return;
+
+        if (objeto.GetComponent<Arco>() != null)
+        {
+            usarArcos.GestionarArco();
+        }
+        else if (objeto.GetComponent<Espada>() != null)
+        {
+            usarEspadas.GestionarEspada();
         }
     }
 

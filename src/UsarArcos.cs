@@ -25,21 +25,34 @@ public class UsarArcos : MonoBehaviour
         }
     }
 
+    // El arco que el jugador tiene en las manos, si tiene uno
+    private Arco ArcoEquipado()
+    {
+        GameObject objeto = GetComponent<EquipacionObjetos>().objetoEquipado;
+        return objeto != null ? objeto.GetComponent<Arco>() : null;
+    }
+
     public void CargarArco()
     {
         Debug.Log("Cargando el arco...");
         cargandoArco = true;
+        Arco arco = ArcoEquipado();
+        if (arco != null) arco.CargarArco();
     }
 
     public void CancelarCarga()
     {
         Debug.Log("Carga del arco cancelada.");
         cargandoArco = false;
+        Arco arco = ArcoEquipado();
+        if (arco != null) arco.CancelarCarga();
     }
 
     public void DispararArco()
     {
         Debug.Log("Disparando el arco...");
         cargandoArco = false;
+        Arco arco = ArcoEquipado();
+        if (arco != null) arco.DispararArco();
     }
 }

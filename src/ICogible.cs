@@ -1,0 +1,6 @@
+/// <summary>
+/// Objeto que se puede recoger del escenario.
+/// </summary>
+public interface ICogible
+{
+}

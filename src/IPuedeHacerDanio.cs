@@ -1,0 +1,6 @@
+/// <summary>
+/// Marca lo que puede hacer daño: espadas y proyectiles.
+/// </summary>
+public interface IPuedeHacerDanio
+{
+}
