@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Tab = 9, Escape = 27, A = 97, D = 100, E = 101, S = 115, W = 119, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { Tab = 9, Escape = 27, A = 97, D = 100, E = 101, S = 115, W = 119, Mouse0 = 323, Mouse1 = 324 }
 
     public static class Input
     {

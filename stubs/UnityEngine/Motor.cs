@@ -53,7 +53,7 @@ namespace UnityEngine
             bajoPuntero = null;
         }
 
-        public static IEnumerable<GameObject> Objetos() => objetos.Where(o => !o.destruido).ToList();
+        public static IEnumerable<GameObject> Objetos() => objetos.ToList();
 
         internal static IEnumerable<T> Componentes<T>() =>
             Objetos().Where(o => o.activeInHierarchy).SelectMany(o => o.componentes.OfType<T>());

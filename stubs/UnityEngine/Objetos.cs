@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f) => Motor.Destruir(obj, t);
         public static void DontDestroyOnLoad(Object obj) => Motor.Conservar(obj);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)(Object)Motor.Instanciar(original, position, rotation);
+            (T)Motor.Instanciar(original, position, rotation);
     }
 
     public class ScriptableObject : Object { }

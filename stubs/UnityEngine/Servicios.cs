@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class Time
     {
         /// <summary>Cada frame del arranque dura 0,02 s de tiempo real.</summary>
-        public const float Paso = 0.02f;
+        const float Paso = 0.02f;
         internal static double tiempo;
 
         public static float timeScale = 1f;
