@@ -152,11 +152,9 @@ public class TrabajosTests : Partida
         Ordenes("press Mouse0", "frames 100");
         Assert.Null(Objeto("MuroDestruible"));
 
-        // Ningún disparo a ras del suelo alcanza la caja (su tapa queda en y = 1): se pone el
-        // proyectil en ella.
-        Object.Instantiate(Objeto("MagiaDestructiva"), Objeto("CajaDestruible").transform.position, Quaternion.identity);
-        Ordenes("frames 2");
+        Ordenes("press Mouse0", "frames 150");
         Assert.Null(Objeto("CajaDestruible"));
+        Assert.Contains("CajaDestruible detectó un trigger de MagiaDestructiva", Consola);
     }
 
     [Fact]
