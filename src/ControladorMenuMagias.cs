@@ -50,8 +50,8 @@ public class ControladorMenuMagias : MonoBehaviour
         // 3) Si no se asignó en el inspector, lo cogemos en este mismo GameObject
         if (usarMagiaScript == null)
         {
-            // Buttons below query this reference in their callbacks and state updates, so a null
-            // value here throws on the first refresh or click.
+            // Buttons below query this reference in their callbacks; with a null value every
+            // button stays locked.
             usarMagiaScript = GetComponent<UsarMagia>();
         }
 
@@ -228,7 +228,7 @@ public class ControladorMenuMagias : MonoBehaviour
     /// </summary>
     private void ActualizarEstadoBoton(Button btn, UsarMagia.TipoDeMagia tipo)
     {
-        bool desbloqueado = usarMagiaScript.EstaDesbloqueada(tipo);
+        bool desbloqueado = usarMagiaScript != null && usarMagiaScript.EstaDesbloqueada(tipo);
         
         // SetEnabled also blocks pointer events on locked buttons, in addition to the USS classes
         // below.

@@ -219,7 +219,7 @@ public class EnemigoGenerico : MonoBehaviour, IDaniable
     protected void LlamarAIniciarCombate()
     {
         // Añadir una nueva condición para no iniciar si el SistemaDeCombate está en enfriamiento
-        if (!estaEnCombate && SistemaDeCombate.Instancia != null && !SistemaDeCombate.Instancia.EstaEnCombateActivo())
+        if (!estaEnCombate && SistemaDeCombate.Instancia != null && !SistemaDeCombate.Instancia.EstaEnCombateActivo() && SistemaDeCombate.Instancia.turno != SistemaDeCombate.EstadoTurnos.EnEnfriamiento)
         {
             SistemaDeCombate.Instancia.IniciarCombate(this.gameObject);
             // Set only after IniciarCombate accepted this enemy, so a rejected start does not lock
@@ -234,10 +234,15 @@ public class EnemigoGenerico : MonoBehaviour, IDaniable
 
     protected virtual void OnTriggerEnter(Collider other)
     {
-        // No intentar iniciar/registrar nada si apenas se está inicializando o si el sistema de combate no está listo
+        // No intentar iniciar nada si apenas se está inicializando o si el sistema de combate no está listo
         if (SistemaDeCombate.Instancia == null || estaEnCombate || SistemaDeCombate.Instancia.turno == SistemaDeCombate.EstadoTurnos.EnEnfriamiento)
         { 
-            // No hacemos nada aquí para evitar spam durante el enfriamiento.
+            // Solo se registra al jugador, para que Update inicie el combate cuando acabe el enfriamiento.
+            if (other.CompareTag("Player"))
+            {
+                jugadorEnRango = true;
+                _jugadorGOEnRango = other.gameObject;
+            }
             return;
         }
 

@@ -8,7 +8,7 @@ public abstract class Espada : MonoBehaviour, IEquipable, ICogible, IPuedeHacerD
     public bool Equipado { get; set; }
     public virtual bool Recogido { get; set; }
     protected float capacidadDeHacerDanio { get; set; }
-    public int CantidadDanioBase { get; }
+    public int CantidadDanioBase { get; } = 10;
 
     /// <summary>
     /// Any trigger entered takes damage if it carries an IDaniable; targets without one are
@@ -17,8 +17,7 @@ public abstract class Espada : MonoBehaviour, IEquipable, ICogible, IPuedeHacerD
     void OnTriggerEnter(Collider cualquierCollider)
     {
         Debug.Log("Algo estoy tocando fijo");
-        // This property has no setter, so the amount stays the int default of 0 unless set
-        // elsewhere.
+        // Each touch hands on CantidadDanioBase, 10 by default.
         cualquierCollider.GetComponent<IDaniable>()?.RecibirDanio(CantidadDanioBase);
     }
 

@@ -28,6 +28,7 @@ public class Jugador : MonoBehaviour
     [SerializeField]
     private bool _enCombate = false;
     private GameObject Objetivo;
+    private Coroutine cambioDeTurno; // El cambio de turno ya pedido en este turno, si lo hay
     private Animator animator;
     public bool PuedeMoverse
     {
@@ -143,6 +144,10 @@ public class Jugador : MonoBehaviour
         {
             if (_enCombate)
             {
+                // Solo se lanza en el turno del jugador, y una vez por turno.
+                if (SistemaDeCombate.Instancia.turno != SistemaDeCombate.EstadoTurnos.TurnoJugador || cambioDeTurno != null)
+                    return;
+
                 Objetivo = detectarEnemigo.EnemigoActual;
                 // With no target under the crosshair the turn is not spent.
                 if (Objetivo == null)
@@ -161,7 +166,7 @@ public class Jugador : MonoBehaviour
                 }
 
                 // The turn passes after 3 seconds, whatever was cast.
-                StartCoroutine(CambiarDeTurnoConDelayDe(3f));
+                cambioDeTurno = StartCoroutine(CambiarDeTurnoConDelayDe(3f));
             }
             else
             {
@@ -180,6 +185,7 @@ public class Jugador : MonoBehaviour
     IEnumerator CambiarDeTurnoConDelayDe(float delay)
     {
         yield return new WaitForSeconds(delay);
+        cambioDeTurno = null;
         SistemaDeCombate.Instancia.CambiarTurno();
     }
 

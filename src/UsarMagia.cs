@@ -96,8 +96,7 @@ public class UsarMagia : MonoBehaviour
     {
         if (tipoDeMagia == TipoDeMagia.DeshacerMagia)
         {
-            // objetivo.name is read before the null check below, so a null target fails here.
-            Debug.Log("Usando DeshacerMagia en " + objetivo.name);
+            Debug.Log("Usando DeshacerMagia en " + objetivo?.name);
 
             // Instancia la magia de DeshacerMagia sobre el objetivo
             if (prefabMagiaDeshacerMagia != null && objetivo != null)
@@ -109,6 +108,8 @@ public class UsarMagia : MonoBehaviour
             else
             {
                 Debug.LogWarning("Prefab de DeshacerMagia o objetivo no asignado.");
+                // Sin objetivo no hay enemigo al que quitarle el ataque.
+                if (objetivo == null) return;
             }
 
             // Deshabilitar el ataque del enemigo
@@ -151,9 +152,9 @@ public class UsarMagia : MonoBehaviour
 
         foreach (var magia in magiasIniciales)
         {
-            // Adds directly rather than through DesbloquearMagia, so a Ninguna entry in
-            // magiasIniciales would be stored here and nothing is logged per spell.
-            if (magiasDesbloqueadas.Add(magia))
+            // Adds directly rather than through DesbloquearMagia, so nothing is logged per spell;
+            // Ninguna is skipped, as there.
+            if (magia != TipoDeMagia.Ninguna && magiasDesbloqueadas.Add(magia))
             {
                 OnMagiaDesbloqueada?.Invoke(magia); // ← Notifica para actualizar UI
             }

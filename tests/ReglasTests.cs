@@ -79,8 +79,11 @@ public class ReglasTests : Partida
     public void Combate_NoEmpiezaDuranteElEnfriamientoNiSinVerAlJugador()
     {
         CargarNivel(12);
-        Ordenes("frames 200");
+        Ordenes("frames 90");
         Assert.False(Jugador.EnCombate);
+        // El jugador que sigue en el trigger entra en combate al acabar el enfriamiento
+        Ordenes("frames 20");
+        Assert.True(Jugador.EnCombate);
 
         System.IO.File.Delete(RutaSave);
         Motor.Reiniciar();

@@ -210,17 +210,20 @@ public class TrabajosTests : Partida
         EntrarEnCombate();
         En<EnemigoGenerico>("EspectroDestruir").RecibirDanio(50);
 
-        Ordenes("press Mouse0", "frames 150");
+        // Un segundo clic en el mismo turno no pide otro cambio de turno
+        Ordenes("press Mouse0", "frames 25", "press Mouse0", "frames 150");
         Assert.Equal(SistemaDeCombate.EstadoTurnos.TurnoEnemigo, SistemaDeCombate.Instancia.turno);
-        Ordenes("frames 60");
+        // Ni un clic en el turno del enemigo
+        Ordenes("press Mouse0", "frames 35");
 
         // 10,5 menos el empuje de 10, más lo que aún frena del paso que traía al entrar
         Assert.InRange(PosicionJugador.x, 0f, 2.1f);
         Assert.False(Jugador.EnCombate);
         Assert.Equal(SistemaDeCombate.EstadoTurnos.EnEnfriamiento, SistemaDeCombate.Instancia.turno);
         En<EnemigoGenerico>("EspectroDestruir").RecibirDanio(60);
-        Ordenes("frames 10");
+        Ordenes("frames 130");
         Assert.NotNull(Objeto("EspectroDestruir"));
+        Assert.DoesNotContain("CambiarTurno llamado en estado incorrecto", Consola);
     }
 
     [Fact]
@@ -239,6 +242,10 @@ public class TrabajosTests : Partida
         Assert.Equal(SistemaDeCombate.EstadoTurnos.TurnoJugador, SistemaDeCombate.Instancia.turno);
         Assert.True(Jugador.EnCombate);
         Assert.Equal(x, PosicionJugador.x);
+
+        // Sin objetivo solo avisa
+        Magia.MagiaPAC(TipoDeMagia.DeshacerMagia, null);
+        Assert.Contains("[Aviso] Prefab de DeshacerMagia o objetivo no asignado.", Consola);
     }
 
     [Fact]
@@ -315,7 +322,7 @@ public class TrabajosTests : Partida
         Ordenes("press Mouse0");
         Assert.Contains("Atacando con la espada...", Consola);
         EntrarEnCombate();
-        Assert.Contains("EspectroDestruir ha recibido 0 de danio.", Consola);
+        Assert.Contains("EspectroDestruir ha recibido 10 de danio.", Consola);
     }
 
     [Fact]
