@@ -107,7 +107,7 @@ public class EnemigoGenerico : MonoBehaviour, IDaniable
         {
             Debug.LogError("GameManager.Instance es null al morir el enemigo. No se registrará como derrotado.");
         }
-        // Avisar al sistema de combate para finalizar (llamado AQUÍ)
+        // Avisar al sistema de combate para finalizar
         if (SistemaDeCombate.Instancia != null)
         {
             // Must run before the destroy so the combat system still sees this object as the
@@ -136,7 +136,7 @@ public class EnemigoGenerico : MonoBehaviour, IDaniable
             animator.SetTrigger("Atacar"); // Activar animación de ataque
             Debug.Log($"{gameObject.name} activó el trigger 'Atacar'");
         }
-        else if (animator == null) // Añadido log de error si no hay animator
+        else if (animator == null) // Log de error si no hay animator
         {
             Debug.LogError($"Animator es null en {gameObject.name}. No se puede activar la animación de ataque.");
         }
@@ -150,10 +150,10 @@ public class EnemigoGenerico : MonoBehaviour, IDaniable
 
         // Also reached when the animator is missing, so the push and the end of the fight still
         // happen.
-        StartCoroutine(RutinaDeAtaqueConEmpujeCC(objetivo)); // NUEVA CORUTINA
+        StartCoroutine(RutinaDeAtaqueConEmpujeCC(objetivo));
     }
 
-    // NUEVA CORUTINA PARA MANEJAR EMPUJE CON CharacterController.Move()
+    // Corutina para manejar el empuje con CharacterController.Move()
     protected IEnumerator RutinaDeAtaqueConEmpujeCC(GameObject objetivo)
     {
         if (delayImpactoAtaque > 0)
@@ -218,7 +218,7 @@ public class EnemigoGenerico : MonoBehaviour, IDaniable
 
     protected void LlamarAIniciarCombate()
     {
-        // Añadir una nueva condición para no iniciar si el SistemaDeCombate está en enfriamiento
+        // No se inicia si el SistemaDeCombate está en enfriamiento
         if (!estaEnCombate && SistemaDeCombate.Instancia != null && !SistemaDeCombate.Instancia.EstaEnCombateActivo() && SistemaDeCombate.Instancia.turno != SistemaDeCombate.EstadoTurnos.EnEnfriamiento)
         {
             SistemaDeCombate.Instancia.IniciarCombate(this.gameObject);

@@ -59,7 +59,7 @@ public class GestorDeGuardadoYCargaDeDatos : MonoBehaviour
         // Limpiar y establecer los datos cargados para que el jugador los pueda encontrar al inicio de la escena
         LimpiarCargadoDeDatos();
         datosCargados = datosNuevaPartida;
-        cargandoDatos = true; // ¡IMPORTANTE!: SET a TRUE AQUÍ
+        cargandoDatos = true;
     }
 
     public void GuardarPartida(DatosDelJuego datosAGuardar)

@@ -115,7 +115,6 @@ public class Jugador : MonoBehaviour
         float entradaX = 0f;
         float entradaZ = 0f;
 
-        // Improving movement input
         if (menuMagias == null || !menuMagias.EstaMenuAbierto)
         {
             entradaX = Input.GetAxisRaw("Horizontal");

@@ -14,7 +14,7 @@ public class ProyectilMagico : Proyectil
     {
         // Destruye el proyectil cuando ha pasado cierto tiempo
         Destroy(gameObject, tiempoDeVida);
-        // Referencia del rigidbody::::::
+        // Referencia del rigidbody
         rb = GetComponent<Rigidbody>();
 
         // Without a Rigidbody the projectile never moves but is still destroyed when tiempoDeVida

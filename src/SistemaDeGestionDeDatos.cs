@@ -4,7 +4,7 @@ using static UsarMagia;
 using System.Linq;
 using System; // Para TryParse
 
-// --- NUEVAS CLASES DE DATOS PARA GUARDAR/CARGAR ---
+// --- CLASES DE DATOS PARA GUARDAR/CARGAR ---
 // Estas clases se usarán directamente con GestorDeGuardadoYCargaDeDatos
 
 [System.Serializable]
@@ -67,7 +67,7 @@ public class WorldSaveData
         destroyedObjectIDs = new List<string>();
     }
 }
-// --- FIN DE LAS NUEVAS CLASES DE DATOS ---
+// --- FIN DE LAS CLASES DE DATOS ---
 
 
 public class SistemaDeGestionDeDatos : MonoBehaviour
@@ -123,7 +123,6 @@ public class SistemaDeGestionDeDatos : MonoBehaviour
             Debug.LogError("[GameManager] UsarMagia script no encontrado!");
         }
 
-        // --- NUEVA LÓGICA DE CARGA ---
         // Si GestorDeGuardadoYCargaDeDatos indica que hay datos para cargar, los aplicamos.
         if (GestorDeGuardadoYCargaDeDatos.Instance != null && GestorDeGuardadoYCargaDeDatos.Instance.cargandoDatos)
         {
@@ -139,7 +138,6 @@ public class SistemaDeGestionDeDatos : MonoBehaviour
             Debug.Log("[GameManager] Iniciando nueva partida (o no se encontraron datos de carga).");
             InitializeNewGame();
         }
-        // --- FIN DE LA NUEVA LÓGICA DE CARGA ---
     }
 
     void InitializeNewGame()
@@ -175,7 +173,6 @@ public class SistemaDeGestionDeDatos : MonoBehaviour
     }
 
     // --- MÉTODO PARA APLICAR DATOS CARGADOS ---
-    // Ahora recibe SOLO el objeto DatosDelJuego
     public void ApplyLoadedGameData(DatosDelJuego loadedData)
     {
         if (loadedData == null)

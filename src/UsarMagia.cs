@@ -24,7 +24,7 @@ public class UsarMagia : MonoBehaviour
     [SerializeField]
     private HashSet<TipoDeMagia> magiasDesbloqueadas = new HashSet<TipoDeMagia>();
     [SerializeField]
-    private List<TipoDeMagia> magiasIniciales = new List<TipoDeMagia>(); // Nueva lista serializada
+    private List<TipoDeMagia> magiasIniciales = new List<TipoDeMagia>(); // Lista serializada
 
     // Evento para notificar cuando se desbloquea una magia
     public event System.Action<TipoDeMagia> OnMagiaDesbloqueada;
