@@ -40,6 +40,6 @@ public class ControlCamaraJugador : MonoBehaviour
         cameraVerticalAngle = Mathf.Clamp(cameraVerticalAngle, cameraVerticalAngleLimitDown, cameraVerticalAngleLimitUp);
         // Negated because positive mouse Y should tilt the camera up, which is a negative X
         // rotation.
-        _posicionCamaraJugador.transform.localRotation = Quaternion.Euler(-cameraVerticalAngle, 0, 0);
+        _posicionCamaraJugador.localRotation = Quaternion.Euler(-cameraVerticalAngle, 0, 0);
     }
 }

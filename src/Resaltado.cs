@@ -52,8 +52,7 @@ public class Resaltado : MonoBehaviour
             // Configurar el efecto Fresnel
             if (activarEmisionFresnel)
             {
-                Color colorEnMascara = colorEmisionFresnel;
-                propertyBlock.SetColor(nombreColorFresnel, colorEnMascara);
+                propertyBlock.SetColor(nombreColorFresnel, colorEmisionFresnel);
                 propertyBlock.SetFloat(nombreIntensidadFresnel, intensidadEmisionFresnel);
             }
             else
